@@ -1,0 +1,127 @@
+using UnityEngine;
+
+public class bl_ApplySettings : MonoBehaviour
+{
+    /// <summary>
+    /// Saved "ShadowCascade" is an index into this array: 0, 1 and 2 give 0, 2 and 4 cascades. Any
+    /// other stored value is out of range.
+    /// </summary>
+    private int[] ShadowCascadeOptions = new int[] {0, 2,4};
+
+    [SerializeField] private GameObject[] FPSObject;
+
+    void Start()
+    {
+        LoadAndApply();
+    }
+
+    /// <summary>
+    /// True selects StableFit and false selects CloseFit.
+    /// </summary>
+    public void ShadowProjectionType(bool b)
+    {
+        if (b)        { QualitySettings.shadowProjection = ShadowProjection.StableFit; }
+        else        { QualitySettings.shadowProjection = ShadowProjection.CloseFit; }
+    }
+    /// <summary>
+    /// Reads the saved preferences and applies them. A key that was never saved reads as 0, except
+    /// volume, which reads as 1.
+    /// </summary>
+    void LoadAndApply()
+    {
+        int a = PlayerPrefs.GetInt("AntiAliasing");
+        int b = PlayerPrefs.GetInt("AnisoTropic");
+        int c = PlayerPrefs.GetInt("BlendWeight");
+        int m = PlayerPrefs.GetInt("QualityLevel");
+        int e = PlayerPrefs.GetInt("ResolutionScreen");
+        int f = PlayerPrefs.GetInt("VSyncCount");
+        int n = PlayerPrefs.GetInt("TextureLimit", 0);
+        float r = PlayerPrefs.GetFloat("Volumen", 1);
+        int g = PlayerPrefs.GetInt("ShadowCascade", 0);
+        bool h = PlayerPrefs.GetInt("ShowFPS", 0) == 1;
+        float  s = PlayerPrefs.GetFloat("ShadowDistance");
+        bool i = PlayerPrefs.GetInt("ShadowProjection", 0) == 1;
+        QualitySettings.shadowDistance = s;
+        AudioListener.volume = r;
+        AudioListener.pause = ((PlayerPrefs.GetInt("PauseAudio", 0) == 1));
+        ShadowProjectionType(i);
+        QualitySettings.masterTextureLimit = n;
+        QualitySettings.shadowCascades = ShadowCascadeOptions[g];
+        // The switches below run after the quality level is set. Their anisotropic, anti-aliasing,
+        // vsync and skin-weight values therefore win over the level's own.
+        QualitySettings.SetQualityLevel(m);
+        if (FPSObject != null) 
+        {
+            foreach (GameObject o in FPSObject)
+            {
+                o.SetActive(h);
+            }
+        }
+        // Each stored index maps to one enum value. An index outside the cases leaves the current
+        // setting unchanged.
+        switch (b)
+        {
+            case 0:
+                QualitySettings.anisotropicFiltering = AnisotropicFiltering.Disable;
+                break;
+            case 1:
+                QualitySettings.anisotropicFiltering = AnisotropicFiltering.Enable;
+                break;
+            case 2:
+                QualitySettings.anisotropicFiltering = AnisotropicFiltering.ForceEnable;
+                break;
+            default:
+                break;
+        }
+
+        // Index to sample count: 0→0, 1→2, 2→4, 3→8.
+        switch (a) {
+            case 0:
+                QualitySettings.antiAliasing = 0;
+                break;
+            case 1:
+                QualitySettings.antiAliasing = 2;
+                break;
+            case 2:
+                QualitySettings.antiAliasing = 4;
+                break;
+            case 3:
+                QualitySettings.antiAliasing = 8;
+                break;
+            default:
+                break;
+        }
+
+        switch (f)
+        {
+            case 0:
+                QualitySettings.vSyncCount = 0;
+                break;
+            case 1:
+                QualitySettings.vSyncCount = 1;
+                break;
+            case 2:
+                QualitySettings.vSyncCount = 2;
+                break;
+            default:
+                break;
+        }
+        switch (c)
+        {
+            case 0:
+                QualitySettings.skinWeights = SkinWeights.OneBone;
+                break;
+            case 1:
+                QualitySettings.skinWeights = SkinWeights.TwoBones;
+                break;
+            case 2:
+                QualitySettings.skinWeights = SkinWeights.FourBones;
+                break;
+            default:
+                break;
+        }
+        // "ResolutionScreen" indexes Screen.resolutions. The window is always set windowed, not
+        // fullscreen.
+        Screen.SetResolution(Screen.resolutions[e].width, Screen.resolutions[e].height, false);
+    }
+}
