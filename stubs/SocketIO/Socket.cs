@@ -1,0 +1,90 @@
+// Replacement for the socket.io client plug-in that the scripts call: a small wrapper over NuGet's
+// SocketIOClient. Every callback is posted to the main thread's SynchronizationContext.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+
+namespace socket.io
+{
+    public enum SystemEvents { connect, disconnect, reconnect, reconnectFailed }
+
+    public sealed class Socket
+    {
+        readonly SocketIOClient.SocketIO client;
+        readonly SynchronizationContext mainThread = SynchronizationContext.Current ?? new SynchronizationContext();
+        readonly Dictionary<string, List<Action<string>>> handlers = new Dictionary<string, List<Action<string>>>();
+        readonly Dictionary<SystemEvents, List<Action<int>>> systemHandlers = new Dictionary<SystemEvents, List<Action<int>>>();
+        int reconnectAttempts;
+        bool connectedBefore;
+
+        public bool IsConnected => client.Connected;
+
+        Socket(string url)
+        {
+            var uri = new Uri(url);
+            client = new SocketIOClient.SocketIO(new Uri(uri.GetLeftPart(UriPartial.Authority)), new SocketIOClient.SocketIOOptions
+            {
+                Query = HttpUtility.ParseQueryString(uri.Query)
+            });
+            client.OnAny((eventName, context) =>
+            {
+                var arguments = JsonDocument.Parse(context.RawText).RootElement;
+                string data = arguments.GetArrayLength() > 1 ? arguments[1].GetRawText() : "";
+                Post(() => handlers.GetValueOrDefault(eventName)?.ToArray(), data);
+                return Task.CompletedTask;
+            });
+            client.OnConnected += (sender, e) =>
+            {
+                Raise(SystemEvents.connect, 0);
+                if (connectedBefore) Raise(SystemEvents.reconnect, reconnectAttempts);
+                connectedBefore = true;
+            };
+            client.OnReconnectAttempt += (sender, attempt) => reconnectAttempts = attempt;
+            client.OnDisconnected += (sender, reason) => Raise(SystemEvents.disconnect, 0);
+            client.OnError += (sender, error) => Raise(SystemEvents.reconnectFailed, 0);
+        }
+
+        /// <summary>Connects in the background; the URL's query goes into the handshake query.</summary>
+        public static Socket Connect(string url)
+        {
+            var socket = new Socket(url);
+            socket.client.ConnectAsync().ContinueWith(t => { }, TaskContinuationOptions.OnlyOnFaulted);
+            return socket;
+        }
+
+        public static void Disconnect(Socket socket) => socket.client.DisconnectAsync();
+
+        /// <summary>The handler gets the raw JSON text of the event's first argument.</summary>
+        public void On(string eventName, Action<string> handler)
+        {
+            if (!handlers.ContainsKey(eventName)) handlers[eventName] = new List<Action<string>>();
+            handlers[eventName].Add(handler);
+        }
+
+        public void On(SystemEvents systemEvent, Action handler) => On(systemEvent, attempts => handler());
+
+        public void On(SystemEvents systemEvent, Action<int> handler)
+        {
+            if (!systemHandlers.ContainsKey(systemEvent)) systemHandlers[systemEvent] = new List<Action<int>>();
+            systemHandlers[systemEvent].Add(handler);
+        }
+
+        public void Emit(string eventName) => client.EmitAsync(eventName);
+
+        /// <summary>Sends the JSON text as an object, not as a string.</summary>
+        public void EmitJson(string eventName, string json) =>
+            client.EmitAsync(eventName, new object[] { JsonDocument.Parse(json).RootElement });
+
+        void Raise(SystemEvents systemEvent, int value) => Post(() => systemHandlers.GetValueOrDefault(systemEvent)?.ToArray(), value);
+
+        /// <summary>The handlers are looked up on the main thread, when the callback runs.</summary>
+        void Post<T>(Func<Action<T>[]> handlersNow, T value) =>
+            mainThread.Post(state =>
+            {
+                foreach (var handler in handlersNow() ?? new Action<T>[0]) handler(value);
+            }, null);
+    }
+}
