@@ -41,7 +41,7 @@ public sealed class MessagingServer : IDisposable
         client.PostAsync(BaseUrl + path, new StringContent(json, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
     }
 
-    public void Dispose() => process.Kill();
+    public void Dispose() => process.Kill(true);
 
     static string FindRoot()
     {
@@ -88,6 +88,17 @@ public abstract class EngineTest : IDisposable
             Engine.Frame(seconds);
             Thread.Sleep(2);
         }
+    }
+
+    /// <summary>The main scene of the start, connected to a show and logged in.</summary>
+    protected MainScene ConnectTo(string code)
+    {
+        var scene = MainScene.Build(server.BaseUrl);
+        Frames(1);
+        scene.Command("code " + code);
+        scene.Command("connect");
+        Until(() => Output.Contains("\"mixer.display-jigs.message\",\"event\":\"req\""));
+        return scene;
     }
 
     protected void Frames(int count, float seconds = 1f / 60)

@@ -6,10 +6,18 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace socket.io
 {
     public enum SystemEvents { connect, disconnect, reconnect, reconnectFailed }
+
+    /// <summary>Raises the client's events at once, so that they reach the main thread in order.</summary>
+    sealed class InOrder : SocketIOClient.Infrastructure.IEventRunner
+    {
+        public void RunInBackground(EventHandler handler, object sender, EventArgs args) => handler?.Invoke(sender, args);
+        public void RunInBackground<T>(EventHandler<T> handler, object sender, T args) => handler?.Invoke(sender, args);
+    }
 
     public sealed class Socket
     {
@@ -27,8 +35,9 @@ namespace socket.io
             var uri = new Uri(url);
             client = new SocketIOClient.SocketIO(new Uri(uri.GetLeftPart(UriPartial.Authority)), new SocketIOClient.SocketIOOptions
             {
-                Query = HttpUtility.ParseQueryString(uri.Query)
-            });
+                Query = HttpUtility.ParseQueryString(uri.Query),
+                Transport = SocketIOClient.Common.TransportProtocol.WebSocket
+            }, services => services.AddSingleton<SocketIOClient.Infrastructure.IEventRunner, InOrder>());
             client.OnAny((eventName, context) =>
             {
                 var arguments = JsonDocument.Parse(context.RawText).RootElement;
