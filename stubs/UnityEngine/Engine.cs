@@ -100,7 +100,7 @@ namespace UnityEngine
         static void Run(string message)
         {
             foreach (var behaviour in Behaviours())
-                if (!behaviour.destroyed && behaviour.isActiveAndEnabled) Call(behaviour, message);
+                if (behaviour.started && !behaviour.destroyed && behaviour.isActiveAndEnabled) Call(behaviour, message);
         }
 
         /// <summary>Prints what a viewer would see.</summary>
