@@ -48,7 +48,7 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = seconds * Time.timeScale;
             clock += Time.deltaTime;
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            foreach (var behaviour in Behaviours().Where(b => !b.started && !b.destroyed && b.isActiveAndEnabled))
             {
                 behaviour.started = true;
                 Call(behaviour, "Start");
@@ -156,7 +156,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float time => (float)Engine.clock;
     }
 
     public static class Input

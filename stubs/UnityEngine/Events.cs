@@ -8,7 +8,6 @@ namespace UnityEngine.Events
     {
         readonly List<Action> calls = new List<Action>();
         public void AddListener(Action call) => calls.Add(call);
-        public void RemoveListener(Action call) => calls.Remove(call);
         public void Invoke() { foreach (var call in calls.ToArray()) call(); }
     }
 
@@ -16,7 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<Action<T0>> calls = new List<Action<T0>>();
         public void AddListener(Action<T0> call) => calls.Add(call);
-        public void RemoveListener(Action<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (var call in calls.ToArray()) call(arg0); }
     }
 
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<Action<T0, T1>> calls = new List<Action<T0, T1>>();
         public void AddListener(Action<T0, T1> call) => calls.Add(call);
-        public void RemoveListener(Action<T0, T1> call) => calls.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (var call in calls.ToArray()) call(arg0, arg1); }
     }
 }

@@ -74,9 +74,9 @@ namespace UnityEngine
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        internal GameObject Clone(Transform parent)
+        internal GameObject Clone(Transform parent, string cloneName)
         {
-            var clone = new GameObject(name.EndsWith("(Clone)") || parent is not null ? name : name + "(Clone)");
+            var clone = new GameObject(cloneName);
             clone.active = false;
             clone.transform.parent = parent;
             clone.transform.localPosition = transform.localPosition;
@@ -90,10 +90,9 @@ namespace UnityEngine
                 clone.components.Add(copy);
             }
             foreach (var child in transform.children.ToArray())
-                child.gameObject.Clone(clone.transform);
+                child.gameObject.Clone(clone.transform, child.gameObject.name);
             clone.active = active;
-            if (parent is null || parent.gameObject.activeInHierarchy)
-                if (clone.activeInHierarchy) clone.Activation(true);
+            if (clone.activeInHierarchy) clone.Activation(true);
             return clone;
         }
 

@@ -10,13 +10,11 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 operator *(Vector2 v, float d) => new Vector2(v.x * d, v.y * d);
         public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public bool Equals(Vector2 other) => this == other;
         public override bool Equals(object other) => other is Vector2 v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
     public struct Vector2Int
@@ -84,8 +82,6 @@ namespace UnityEngine
             var m = new N.Matrix4x4(r.x, r.y, r.z, 0, u.x, u.y, u.z, 0, f.x, f.y, f.z, 0, 0, 0, 0, 1);
             return new Quaternion(N.Quaternion.CreateFromRotationMatrix(m));
         }
-
-        public override string ToString() => q.ToString();
     }
 
     /// <summary>Column-vector matrices as in Unity (a * b applies b first).</summary>
@@ -138,7 +134,6 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1);
 
         public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class Mathf

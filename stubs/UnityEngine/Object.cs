@@ -18,7 +18,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o) is not null;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
         static Object Alive(Object o) => o is null || o.destroyed ? null : o;
 
         internal Object Copy() => (Object)MemberwiseClone();
@@ -50,10 +49,9 @@ namespace UnityEngine
 
         static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            if (original is GameObject go) return go.Clone(parent) as T;
-            var component = original as Component;
-            var clone = component.gameObject.Clone(parent);
-            return clone.components[component.gameObject.components.IndexOf(component)] as T;
+            var gameObject = original as GameObject ?? (original as Component).gameObject;
+            var clone = gameObject.Clone(parent, gameObject.name + "(Clone)");
+            return original is GameObject ? clone as T : clone.components[gameObject.components.IndexOf(original as Component)] as T;
         }
     }
 

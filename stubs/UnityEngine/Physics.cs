@@ -26,12 +26,11 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
+        public Vector3 normal;
     }
 
     public class Collision
     {
-        public GameObject gameObject;
         public ContactPoint[] contacts = new ContactPoint[0];
     }
 }
