@@ -59,30 +59,29 @@ public class MainScene
         s.Controller = Add<RenmerelController>("Renmerel", canvas, "showSettings", s.ShowSettings);
         Add<AudioManager>("Audio", canvas, "Sounds", new Sound[0]);
 
-        s.LoginScreen = new GameObject("Login screen");
-        s.LoginScreen.transform.parent = canvas;
+        s.LoginScreen = Empty("Login screen", canvas);
         s.CodeInput = Add<TMP_InputField>("Code input", s.LoginScreen.transform);
         s.CodeInput.gameObject.AddComponent<Outline>();
         var updater = Serialize(s.CodeInput.gameObject.AddComponent<ShowSettingsUpdater>(), "showSettings", s.ShowSettings);
         s.CodeInput.onEndEdit.AddListener(text => updater.SetShowCode());
         s.ErrorText = Add<TextMeshProUGUI>("Error text", s.LoginScreen.transform);
-        s.Login = Serialize(s.LoginScreen.AddComponent<LoginScreenController>(), "loginForm", s.LoginScreen, "codeInput", s.CodeInput, "errorText", s.ErrorText);
+        s.Login = Serialize(s.LoginScreen.AddComponent<LoginScreenController>(), "codeInput", s.CodeInput, "errorText", s.ErrorText);
         var errorListener = Serialize(s.LoginScreen.AddComponent<WebSocketErrorListener>(), "Event", connectionError);
         errorListener.Response.AddListener(s.Login.OnConnectionError);
 
-        s.LoadingScreen = Add<Transform>("Loading screen", canvas).gameObject;
+        s.LoadingScreen = Empty("Loading screen", canvas);
         s.LoadingScreen.SetActive(false);
-        var join = Add<JoinController>("Join", canvas, "showSettings", s.ShowSettings, "joinGuideVisible", s.JoinGuideVisible);
-        s.JoinCanvas = Add<Transform>("Join canvas", join.transform).gameObject;
+        var join = Add<JoinController>("Join", canvas, "showSettings", s.ShowSettings);
+        s.JoinCanvas = Empty("Join canvas", join.transform);
         s.JoinText = Add<TextMeshProUGUI>("Join text", s.JoinCanvas.transform);
         s.JoinText.text = "Go to <URL> and enter the code <CODE>";
         Serialize(join, "joinText", s.JoinText);
         var designMode = Add<DesignModeController>("Design mode", canvas);
-        s.DesignOverlay = Add<Transform>("Design overlay", designMode.transform).gameObject;
-        Add<ShowController>("Show", canvas, "showSettings", s.ShowSettings, "isShowLive", s.IsShowLive, "joinGuideVisible", s.JoinGuideVisible,
+        s.DesignOverlay = Empty("Design overlay", designMode.transform);
+        Add<ShowController>("Show", canvas, "isShowLive", s.IsShowLive, "joinGuideVisible", s.JoinGuideVisible,
             "fpsVisible", s.FpsVisible, "quality", s.Quality, "resolution", s.Resolution);
         var settings = Add<SettingsController>("Settings", canvas, "fpsVisible", s.FpsVisible, "quality", s.Quality, "resolution", s.Resolution);
-        s.Fps = Add<Transform>("FPS", settings.transform).gameObject;
+        s.Fps = Empty("FPS", settings.transform);
         Serialize(s.Fps.AddComponent<bl_FramesPerSeconds>(), "FPSText", s.Fps.AddComponent<Text>());
         Serialize(settings, "fps", s.Fps);
         Add<StyleManager>("Style", canvas, "styleSettings", s.StyleSettings, "logo", s.Logo);
@@ -156,11 +155,14 @@ public class MainScene
     }
 
     /// <summary>A new object under the parent with the component and its serialized fields.</summary>
-    public static T Add<T>(string name, Transform parent, params object[] fields) where T : Component
+    public static T Add<T>(string name, Transform parent, params object[] fields) where T : Component =>
+        Serialize(Empty(name, parent).AddComponent<T>(), fields);
+
+    static GameObject Empty(string name, Transform parent)
     {
         var gameObject = new GameObject(name);
         gameObject.transform.parent = parent;
-        return Serialize(typeof(T) == typeof(Transform) ? gameObject.transform as T : gameObject.AddComponent<T>(), fields);
+        return gameObject;
     }
 
     static V Variable<V, T>(T value) where V : ScriptableObject
@@ -192,7 +194,6 @@ public static class Program
                 if (!scene.Command(command))
                 {
                     Engine.Quit();
-                    for (int i = 0; i < 10; i++) Engine.Frame();
                     return;
                 }
             }
