@@ -53,14 +53,16 @@ namespace socket.io
             };
             client.OnReconnectAttempt += (sender, attempt) => reconnectAttempts = attempt;
             client.OnDisconnected += (sender, reason) => Raise(SystemEvents.disconnect, 0);
-            client.OnError += (sender, error) => Raise(SystemEvents.reconnectFailed, 0);
         }
 
-        /// <summary>Connects in the background; the URL's query goes into the handshake query.</summary>
+        /// <summary>
+        /// Connects in the background; the URL's query goes into the handshake query. When every
+        /// attempt has failed, reconnectFailed is raised.
+        /// </summary>
         public static Socket Connect(string url)
         {
             var socket = new Socket(url);
-            socket.client.ConnectAsync().ContinueWith(t => { }, TaskContinuationOptions.OnlyOnFaulted);
+            socket.client.ConnectAsync().ContinueWith(t => socket.Raise(SystemEvents.reconnectFailed, 0), TaskContinuationOptions.OnlyOnFaulted);
             return socket;
         }
 
