@@ -39,14 +39,9 @@ namespace PathCreation
 
         Vector3[] points => localPoints.Select(transform.TransformPoint).ToArray();
 
-        public float length
-        {
-            get
-            {
-                var p = points;
-                return Enumerable.Range(1, Math.Max(p.Length - 1, 0)).Sum(i => Vector3.Distance(p[i - 1], p[i]));
-            }
-        }
+        public float length => Length(points);
+
+        static float Length(Vector3[] p) => Enumerable.Range(1, Math.Max(p.Length - 1, 0)).Sum(i => Vector3.Distance(p[i - 1], p[i]));
 
         public Vector3 GetPointAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
         {
@@ -85,7 +80,7 @@ namespace PathCreation
         (Vector3, Vector3, float) Segment(float dst, EndOfPathInstruction endOfPathInstruction)
         {
             var p = points;
-            float total = length;
+            float total = Length(p);
             if (p.Length < 2 || total == 0) return (p.FirstOrDefault(), p.FirstOrDefault() + Vector3.forward, 0);
             switch (endOfPathInstruction)
             {
