@@ -87,8 +87,8 @@ public class ComponentTests : EngineTest
         }
         Frames(2, 1);
         Assert.Equal(new[] { "2", "1", "", "" }, shown);
-        Assert.Equal(2, Output.Split("sound beep played once").Length - 1);
-        Assert.Equal(1, Output.Split("sound go played once").Length - 1);
+        Assert.Equal(2, Count("sound beep played once"));
+        Assert.Equal(1, Count("sound go played once"));
 
         countdown.SetActive(false);
         countdown.SetActive(true);

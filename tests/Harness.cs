@@ -78,6 +78,9 @@ public abstract class EngineTest : IDisposable
 
     protected string Output => output.ToString();
 
+    /// <summary>How often the text stands in the output.</summary>
+    protected int Count(string text) => Output.Split(text).Length - 1;
+
     /// <summary>Runs frames of the given seconds until the condition holds.</summary>
     protected void Until(Func<bool> condition, float seconds = 1f / 60)
     {

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Doozy.Engine.Soundy;
 using UnityEngine;
 using Xunit;
@@ -7,8 +6,6 @@ using Xunit;
 public class SyncTests : EngineTest
 {
     public SyncTests(MessagingServer server) : base(server) { }
-
-    int Count(string text) => Regex.Matches(Output, Regex.Escape(text)).Count;
 
     [Fact]
     public void ShowStateReachesTheScreenAndKeepsSettingsItCannotRead()
