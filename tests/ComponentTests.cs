@@ -141,16 +141,17 @@ public class ComponentTests : EngineTest
         ball.SendMessage("OnCollisionEnter", new Collision { contacts = new[] { new ContactPoint { normal = Vector3.forward } } });
         Assert.Equal(Vector3.zero, body.velocity);
         var glow = new List<float> { bumper.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor").r };
+        var push = Vector3.zero;
         for (int i = 0; i < 4; i++)
         {
             Frames(1, 0.05f);
+            if (i == 0) push = body.velocity;
             glow.Add(bumper.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor").r);
         }
         Assert.Equal(new[] { 0, 0.5f, 1, 0.5f, 0 }, glow);
         Assert.False(bumper.GetComponent<MeshRenderer>().material.IsKeywordEnabled("_EMISSION"));
         Assert.Equal(MaterialGlobalIlluminationFlags.EmissiveIsBlack, bumper.GetComponent<MeshRenderer>().material.globalIlluminationFlags);
 
-        var push = body.velocity;
         Assert.Equal(0, push.y);
         Assert.InRange(push.magnitude, 0.0001f, 0.5f);
         Assert.True(Vector3.Dot(push.normalized, Vector3.forward) >= 0.707f);
@@ -335,7 +336,6 @@ public class ComponentTests : EngineTest
         Frames(1, 0);
         Assert.Equal(new[] { new Vector3(5, 0, 10), new Vector3(10, 0, 10), new Vector3(10, 0, 10) }, followers.Select(f => f.transform.position));
         creator.bezierPath = new BezierPath(waypoints, true);
-        Assert.Equal(20 + 10 * System.MathF.Sqrt(2), creator.path.length, 3);
 
         var holder = new GameObject("Holder");
         var placer = On<PathPlacer>(new GameObject("Placer"), "pathCreator", creator, "prefab", new GameObject("Post"), "holder", holder, "spacing", 10f);

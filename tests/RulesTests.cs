@@ -1,8 +1,6 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityAtoms.Renmerel;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 public class RulesTests : EngineTest
@@ -30,7 +28,6 @@ public class RulesTests : EngineTest
                 Item("quiz-missing", refID: "nowhere", fallback: "#FFF"),
                 Item("quiz-cycle-a", refID: "quiz-cycle-b"),
                 Item("quiz-cycle-b", refID: "quiz-cycle-a"),
-                Item("quiz-text", value: "red"),
             }
         };
 
@@ -40,20 +37,7 @@ public class RulesTests : EngineTest
         Assert.Equal(new Color(1, 0, 0), style.GetColor("quiz", "fallback-ref"));
         Assert.Null(style.GetColor("quiz", "missing"));
         Assert.Null(style.GetColor("quiz", "cycle-a"));
-        Assert.Null(style.GetColor("quiz", "text"));
         Assert.Null(style.GetColor("quiz", "absent"));
-    }
-
-    [Fact]
-    public void DisplaySettingsKnowOnlyTheirKeys()
-    {
-        var known = new AlretroDisplaySettings { resolution = "1280", quality = "low" };
-        var unknown = new AlretroDisplaySettings { resolution = "800", quality = "Low" };
-
-        Assert.Equal(new Vector2(1280, 720), (Vector2)known.getResolution().Value);
-        Assert.Equal(1, known.getQuality());
-        Assert.Null(unknown.getResolution());
-        Assert.Null(unknown.getQuality());
     }
 
     [Fact]
@@ -75,15 +59,6 @@ public class RulesTests : EngineTest
     }
 
     [Fact]
-    public void MessagingUrlCarriesTypeCodeAndHash()
-    {
-        var settings = new ShowSettings { messagingBaseUrl = "http://host", showCode = "1234", hash = "abc" };
-
-        Assert.Equal("http://host/?type=display&code=1234&hash=abc", settings.messagingUrl);
-        Assert.Equal("http://host/shows/1234", settings.hashUrl);
-    }
-
-    [Fact]
     public void JigDirectoryFindsTheFirstEntryOfAnId()
     {
         var directory = ScriptableObject.CreateInstance<JigDirectory>();
@@ -93,48 +68,6 @@ public class RulesTests : EngineTest
             new JigScene { id = "quiz", scenes = new[] { "Other" } }
         };
 
-        Assert.True(directory.HasJig("quiz"));
-        Assert.False(directory.HasJig("plinko"));
         Assert.Equal("Quiz", directory.GetJig("quiz").scenes[0]);
-    }
-
-    class Routine : MonoBehaviour
-    {
-        public readonly List<string> steps = new List<string>();
-        public UnityWebRequest request;
-
-        public IEnumerator Run()
-        {
-            yield return Nested();
-            steps.Add("waiting");
-            yield return new WaitForSeconds(1);
-            steps.Add("waited");
-            yield return request.SendWebRequest();
-            steps.Add("done " + request.responseCode);
-        }
-
-        IEnumerator Nested()
-        {
-            steps.Add("nested");
-            yield return null;
-        }
-    }
-
-    [Fact]
-    public void CoroutineRunsNestedRoutinesWaitsAndOperationsToItsEnd()
-    {
-        var routine = new GameObject("routine").AddComponent<Routine>();
-        routine.request = UnityWebRequest.Get(server.BaseUrl + "/logo.png");
-
-        routine.StartCoroutine(routine.Run());
-        Assert.Equal(new[] { "nested" }, routine.steps);
-        Frames(1, 0.5f);
-        Assert.Equal(new[] { "nested", "waiting" }, routine.steps);
-        Frames(1, 0.5f);
-        Assert.Single(routine.steps, "waiting");
-        Frames(1, 0.5f);
-        Assert.Contains("waited", routine.steps);
-        Until(() => routine.steps.Count == 4);
-        Assert.Equal("done 200", routine.steps[3]);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace PathCreation
 {
-    public enum PathSpace { xyz, xy, xz }
+    public enum PathSpace { xyz }
 
     public enum EndOfPathInstruction { Loop, Reverse, Stop }
 
@@ -14,13 +14,11 @@ namespace PathCreation
     {
         public Vector3[] waypoints { get; }
         public bool IsClosed { get; }
-        public PathSpace Space { get; }
 
         public BezierPath(Transform[] transforms, bool isClosed = false, PathSpace space = PathSpace.xyz)
         {
             waypoints = transforms.Select(t => t.position).ToArray();
             IsClosed = isClosed;
-            Space = space;
         }
     }
 
@@ -115,7 +113,6 @@ namespace PathCreation
         /// <summary>Setting it rebuilds the path and raises pathUpdated.</summary>
         public BezierPath bezierPath
         {
-            get => bezier;
             set
             {
                 bezier = value;

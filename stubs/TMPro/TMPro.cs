@@ -4,13 +4,11 @@ using UnityEngine.Events;
 
 namespace TMPro
 {
-    public class TMP_Text : MonoBehaviour
+    public class TextMeshProUGUI : MonoBehaviour
     {
         string content = "";
         public string text { get => content; set => Engine.ShowText(this, ref content, value); }
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 
     public class TMP_InputField : MonoBehaviour
     {

@@ -1,5 +1,5 @@
-// Stand-in for Unity Atoms: events, variables that raise Changed only on a real change, listeners
-// that register while enabled, and the actions they run.
+// Stand-in for Unity Atoms: events, variables that raise Changed only on a real change, and
+// listeners that register while enabled.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,10 +13,7 @@ namespace UnityAtoms
         public EditorIcon(string icon) { }
     }
 
-    public abstract class AtomAction<T> : ScriptableObject
-    {
-        public abstract void Do(T value);
-    }
+    public abstract class AtomAction<T> : ScriptableObject { }
 
     public class AtomEvent<T> : ScriptableObject
     {
@@ -27,14 +24,7 @@ namespace UnityAtoms
         public void Unregister(Action<T> handler) => handlers.Remove(handler);
     }
 
-    public class AtomEvent<T1, T2> : ScriptableObject
-    {
-        readonly List<Action<T1, T2>> handlers = new List<Action<T1, T2>>();
-
-        public void Raise(T1 first, T2 second) { foreach (var handler in handlers.ToArray()) handler(first, second); }
-        public void Register(Action<T1, T2> handler) => handlers.Add(handler);
-        public void Unregister(Action<T1, T2> handler) => handlers.Remove(handler);
-    }
+    public class AtomEvent<T1, T2> : ScriptableObject { }
 
     public struct Void { }
 
@@ -47,9 +37,8 @@ namespace UnityAtoms
     {
         T value;
 
-        /// <summary>Raised with the new value; ChangedWithHistory with the new and the old one.</summary>
+        /// <summary>Raised with the new value.</summary>
         public E1 Changed;
-        public E2 ChangedWithHistory;
 
         public T Value
         {
@@ -57,18 +46,12 @@ namespace UnityAtoms
             set
             {
                 if (AreEqual(this.value, value)) return;
-                T old = this.value;
                 this.value = value;
                 Changed.Raise(value);
-                ChangedWithHistory.Raise(value, old);
             }
         }
 
-        void OnEnable()
-        {
-            Changed ??= CreateInstance<E1>();
-            ChangedWithHistory ??= CreateInstance<E2>();
-        }
+        void OnEnable() => Changed ??= CreateInstance<E1>();
 
         protected abstract bool AreEqual(T first, T second);
     }
@@ -89,21 +72,16 @@ namespace UnityAtoms
     public sealed class Vector2Vector2Event : AtomEvent<Vector2, Vector2> { }
     public sealed class Vector2Variable : EquatableAtomVariable<Vector2, Vector2Event, Vector2Vector2Event> { }
 
-    /// <summary>Registers on its event while enabled; a raise runs the UnityEvent response, then the actions.</summary>
+    /// <summary>Registers on its event while enabled; a raise runs the UnityEvent response.</summary>
     public abstract class AtomListener<T, A, E, UER> : MonoBehaviour
         where A : AtomAction<T> where E : AtomEvent<T> where UER : UnityEvent<T>, new()
     {
         public E Event;
         public UER Response = new UER();
-        public List<A> Actions = new List<A>();
 
         void OnEnable() => Event?.Register(OnEventRaised);
         void OnDisable() => Event?.Unregister(OnEventRaised);
 
-        public void OnEventRaised(T item)
-        {
-            Response.Invoke(item);
-            foreach (var action in Actions) action.Do(item);
-        }
+        public void OnEventRaised(T item) => Response.Invoke(item);
     }
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroys = new List<Object>();
-        internal static readonly HashSet<Object> dontDestroyOnLoad = new HashSet<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Timer> timers = new List<Timer>();
         internal static double clock;
@@ -154,7 +153,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
     }
 

@@ -10,10 +10,8 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-        public bool Equals(Vector2 other) => this == other;
-        public override bool Equals(object other) => other is Vector2 v && this == v;
+        public bool Equals(Vector2 other) => x == other.x && y == other.y;
+        public override bool Equals(object other) => other is Vector2 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y);
     }
 
@@ -55,7 +53,6 @@ namespace UnityEngine
 
         public static implicit operator N.Vector3(Vector3 v) => new N.Vector3(v.x, v.y, v.z);
         public static implicit operator Vector3(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 
     public struct Quaternion
@@ -115,8 +112,6 @@ namespace UnityEngine
             center = (lo + hi) * 0.5f;
             size = hi - lo;
         }
-
-        public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
     public struct Rect

@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>As in Unity, a destroyed object compares equal to null.</summary>
         public static bool operator ==(Object a, Object b) => ReferenceEquals(Alive(a), Alive(b));
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => Alive(o) is not null;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
         static Object Alive(Object o) => o is null || o.destroyed ? null : o;
@@ -24,7 +23,7 @@ namespace UnityEngine
         internal virtual void DestroyNow() => destroyed = true;
 
         /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
             if (obj is not null) Engine.pendingDestroys.Add(obj);
         }
@@ -34,7 +33,8 @@ namespace UnityEngine
             if (obj is not null && !obj.destroyed) obj.DestroyNow();
         }
 
-        public static void DontDestroyOnLoad(Object target) => Engine.dontDestroyOnLoad.Add(target);
+        /// <summary>Scenes are only recorded, so nothing is unloaded from under it.</summary>
+        public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
@@ -65,13 +65,6 @@ namespace UnityEngine
             Engine.Call(instance, "Awake");
             Engine.Call(instance, "OnEnable");
             return instance;
-        }
-
-        internal override void DestroyNow()
-        {
-            Engine.Call(this, "OnDisable");
-            Engine.Call(this, "OnDestroy");
-            base.DestroyNow();
         }
     }
 

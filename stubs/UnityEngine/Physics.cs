@@ -2,20 +2,15 @@
 // the host sends OnCollisionEnter / OnTriggerEnter with SendMessage.
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
 
     public sealed class Rigidbody : Component
     {
-        public float mass = 1;
         public Vector3 velocity;
         public Vector3 angularVelocity;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            float perMass = mode == ForceMode.Force || mode == ForceMode.Impulse ? 1 / mass : 1;
-            float seconds = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1;
-            velocity += force * (perMass * seconds);
-        }
+        /// <summary>An impulse on a body of mass 1.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
     }
 
     public class Collider : Component

@@ -2,11 +2,11 @@
 // prints the scene's name and returns a finished operation.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive = 1 }
 
     public static class SceneManager
     {
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             Engine.Show("scene " + sceneName + " loaded");
             return new AsyncOperation { isDone = true };

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum ShadowProjection { CloseFit, StableFit }
     public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
-    public enum SkinWeights { None, OneBone, TwoBones, FourBones = 4, Unlimited = 255 }
+    public enum SkinWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
 
     public static class QualitySettings
     {
