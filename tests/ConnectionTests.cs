@@ -148,6 +148,21 @@ public class ConnectionTests : EngineTest
     }
 
     [Fact]
+    public void AfterADropItReconnectsLogsInAgainAndHandlesEachMessageOnce()
+    {
+        ConnectTo("2007");
+        var pings = new List<int>();
+        new RenmerelMessageHelper("quiz").SubscribeMessage<JObject>("ping", ping => pings.Add((int)ping["n"]));
+
+        server.Post("/shows/2007/drop", "{}");
+        Until(() => Output.Contains("Reconnected") && Count("\"type\":\"display\"}") > 1);
+        server.Post("/shows/2007/message", "{\"module\":\"quiz\",\"event\":\"ping\",\"data\":{\"n\":1}}");
+        server.Post("/shows/2007/message", "{\"module\":\"quiz\",\"event\":\"ping\",\"data\":{\"n\":2}}");
+        Until(() => pings.Contains(2));
+        Assert.Equal(new[] { 1, 2 }, pings);
+    }
+
+    [Fact]
     public void PageMessagesPauseAndResumeOnceAndQuitDisconnects()
     {
         var scene = ConnectTo("2002");

@@ -23,8 +23,8 @@ namespace socket.io
     {
         readonly SocketIOClient.SocketIO client;
         readonly SynchronizationContext mainThread = SynchronizationContext.Current ?? new SynchronizationContext();
-        readonly Dictionary<string, List<Action<string>>> handlers = new Dictionary<string, List<Action<string>>>();
-        readonly Dictionary<SystemEvents, List<Action<int>>> systemHandlers = new Dictionary<SystemEvents, List<Action<int>>>();
+        readonly Dictionary<string, Action<string>> handlers = new Dictionary<string, Action<string>>();
+        readonly Dictionary<SystemEvents, Action<int>> systemHandlers = new Dictionary<SystemEvents, Action<int>>();
         int reconnectAttempts;
         bool connectedBefore;
 
@@ -42,7 +42,7 @@ namespace socket.io
             {
                 var arguments = JsonDocument.Parse(context.RawText).RootElement;
                 string data = arguments.GetArrayLength() > 1 ? arguments[1].GetRawText() : "";
-                Post(() => handlers.GetValueOrDefault(eventName)?.ToArray(), data);
+                Post(() => handlers.GetValueOrDefault(eventName), data);
                 return Task.CompletedTask;
             });
             client.OnConnected += (sender, e) =>
@@ -68,20 +68,15 @@ namespace socket.io
 
         public static void Disconnect(Socket socket) => socket.client.DisconnectAsync();
 
-        /// <summary>The handler gets the raw JSON text of the event's first argument.</summary>
-        public void On(string eventName, Action<string> handler)
-        {
-            if (!handlers.ContainsKey(eventName)) handlers[eventName] = new List<Action<string>>();
-            handlers[eventName].Add(handler);
-        }
+        /// <summary>
+        /// The handler gets the raw JSON text of the event's first argument. One handler per event
+        /// name: a later one replaces the earlier.
+        /// </summary>
+        public void On(string eventName, Action<string> handler) => handlers[eventName] = handler;
 
         public void On(SystemEvents systemEvent, Action handler) => On(systemEvent, attempts => handler());
 
-        public void On(SystemEvents systemEvent, Action<int> handler)
-        {
-            if (!systemHandlers.ContainsKey(systemEvent)) systemHandlers[systemEvent] = new List<Action<int>>();
-            systemHandlers[systemEvent].Add(handler);
-        }
+        public void On(SystemEvents systemEvent, Action<int> handler) => systemHandlers[systemEvent] = handler;
 
         public void Emit(string eventName) => client.EmitAsync(eventName);
 
@@ -89,13 +84,9 @@ namespace socket.io
         public void EmitJson(string eventName, string json) =>
             client.EmitAsync(eventName, new object[] { JsonDocument.Parse(json).RootElement });
 
-        void Raise(SystemEvents systemEvent, int value) => Post(() => systemHandlers.GetValueOrDefault(systemEvent)?.ToArray(), value);
+        void Raise(SystemEvents systemEvent, int value) => Post(() => systemHandlers.GetValueOrDefault(systemEvent), value);
 
-        /// <summary>The handlers are looked up on the main thread, when the callback runs.</summary>
-        void Post<T>(Func<Action<T>[]> handlersNow, T value) =>
-            mainThread.Post(state =>
-            {
-                foreach (var handler in handlersNow() ?? new Action<T>[0]) handler(value);
-            }, null);
+        /// <summary>The handler is looked up on the main thread, when the callback runs.</summary>
+        void Post<T>(Func<Action<T>> handlerNow, T value) => mainThread.Post(state => handlerNow()?.Invoke(value), null);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the show's messaging server: the show lookup over HTTP, socket.io login and sync for
-// the displays, and operator POSTs that store and send syncs and messages.
+// the displays, and operator POSTs that store and send syncs and messages or drop the displays.
 // node server.js --port N --show CODE... (port 0 picks a free one)
 const http = require('http');
 const crypto = require('crypto');
@@ -30,6 +30,11 @@ const server = http.createServer((req, res) => {
   if (!show) return send(res, 404, { error: 'no such show' });
   if (req.method === 'GET' && path.length === 2) return send(res, 200, { hash: show.hash });
   if (req.method !== 'POST') return send(res, 404, { error: 'not found' });
+  if (path[2] === 'drop' && path.length === 3) {
+    // As a dropped network would: the displays' TCP connections close under socket.io.
+    for (const socket of io.of('/').sockets.values()) if (socket.rooms.has(code)) socket.request.socket.destroy();
+    return send(res, 200, { ok: true });
+  }
   let body = '';
   req.on('data', chunk => { body += chunk; });
   req.on('end', () => {
