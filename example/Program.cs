@@ -187,8 +187,12 @@ public static class Program
         }) { IsBackground = true }.Start();
 
         var clock = Stopwatch.StartNew();
+        var last = TimeSpan.Zero;
         for (long frame = 1; ; frame++)
         {
+            var now = clock.Elapsed;
+            Engine.Frame((float)(now - last).TotalSeconds);
+            last = now;
             while (commands.TryDequeue(out var command))
             {
                 if (!scene.Command(command))
@@ -197,7 +201,6 @@ public static class Program
                     return;
                 }
             }
-            Engine.Frame();
             long wait = frame * 1000 / 60 - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);
         }
