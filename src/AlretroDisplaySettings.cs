@@ -26,11 +26,11 @@ public class AlretroDisplaySettings
 
     /// <summary>
     /// Only "1024", "1280", "1600" and "1920" are known; for example, "1280" gives 1280x720. Any
-    /// other key gives null. resolution must not be null.
+    /// other key, or none, gives null.
     /// </summary>
     public Vector2Int? getResolution()
     {
-        if (!resolutions.ContainsKey(resolution))
+        if (resolution == null || !resolutions.ContainsKey(resolution))
         {
             return null;
         }
@@ -42,7 +42,7 @@ public class AlretroDisplaySettings
     /// </summary>
     public int? getQuality()
     {
-        if (!qualities.ContainsKey(quality))
+        if (quality == null || !qualities.ContainsKey(quality))
         {
             return null;
         }

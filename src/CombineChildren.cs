@@ -36,8 +36,9 @@ public class CombineChildren : MonoBehaviour
             }
             Renderer curRenderer = filter.GetComponent<Renderer>();
 
-            // Renderers with no material, or with more than one, are left untouched.
-            if (curRenderer.sharedMaterial == null )
+            // Filters with no renderer, and renderers with no material or with more than one, are
+            // left untouched.
+            if (curRenderer == null || curRenderer.sharedMaterial == null )
             {
                 continue;
             }

@@ -368,7 +368,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
         // Show lookup is GET <serverUrl>/shows/<code>; the body must be a JSON object holding
         // "hash".
         string url = serverUrl + "/shows/" + code;
-        UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Get(url);
+        using UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Get(url);
         yield return www.SendWebRequest();
         // On network or HTTP errors the callback is never invoked, so the caller's result stays
         // null.

@@ -36,6 +36,12 @@ public class ShowController : MonoBehaviour
         showStateSubscriber.SubscribeChanges(OnShowStateChanged);
     }
 
+    void OnDestroy() {
+        if (showStateSubscriber != null) {
+            showStateSubscriber.Dispose();
+        }
+    }
+
     void OnShowStateChanged(AlretroShowState newState) {
         isShowLive.Value = newState.live;
         joinGuideVisible.Value = newState.showTopBar;

@@ -16,6 +16,9 @@ public class StyleManager : MonoBehaviour
 
     RenmerelMessageSubscriber<AlretroStyle> styleSubscriber;
 
+    // The logo of the latest style change; a download for an earlier one is not applied.
+    Logo latestLogo;
+
     void Awake()
     {
         styleSubscriber = new RenmerelMessageSubscriber<AlretroStyle>("style", "displayStyle");
@@ -38,11 +41,15 @@ public class StyleManager : MonoBehaviour
             url = newStyle.logo.url,
             texture = oldTexture
         };
+        latestLogo = newLogo;
 
         if (newStyle.logo.active) {
             // Load new logo on style change
             if (logo.Value.url != newStyle.logo.url || logo.Value.texture == null) {
                 StartCoroutine(DownloadLogo(newLogo.url, (Texture2D texture) => {
+                    if (newLogo != latestLogo) {
+                        return;
+                    }
                     if (texture != null) {
                         // On a failed download the previous texture is kept rather than cleared.
                         newLogo.texture = texture;

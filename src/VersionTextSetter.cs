@@ -8,9 +8,11 @@ public class VersionTextSetter : MonoBehaviour
 
     private void Awake()
     {
-        // The serialized field is always overwritten here, so this object must carry its own
-        // TextMeshProUGUI or the next line throws.
-        versionText = GetComponent<TextMeshProUGUI>();
+        // Without a text assigned in the inspector, this object's own TextMeshProUGUI is used.
+        if (versionText == null)
+        {
+            versionText = GetComponent<TextMeshProUGUI>();
+        }
         versionText.text = Application.version;
     }
 }

@@ -41,15 +41,16 @@ public class bl_ApplySettings : MonoBehaviour
         bool h = PlayerPrefs.GetInt("ShowFPS", 0) == 1;
         float  s = PlayerPrefs.GetFloat("ShadowDistance");
         bool i = PlayerPrefs.GetInt("ShadowProjection", 0) == 1;
+        // The quality level is set first. The saved values below, shadow and texture settings and
+        // the switches' anisotropic, anti-aliasing, vsync and skin-weight values, therefore win
+        // over the level's own.
+        QualitySettings.SetQualityLevel(m);
         QualitySettings.shadowDistance = s;
         AudioListener.volume = r;
         AudioListener.pause = ((PlayerPrefs.GetInt("PauseAudio", 0) == 1));
         ShadowProjectionType(i);
         QualitySettings.masterTextureLimit = n;
         QualitySettings.shadowCascades = ShadowCascadeOptions[g];
-        // The switches below run after the quality level is set. Their anisotropic, anti-aliasing,
-        // vsync and skin-weight values therefore win over the level's own.
-        QualitySettings.SetQualityLevel(m);
         if (FPSObject != null) 
         {
             foreach (GameObject o in FPSObject)
@@ -120,8 +121,11 @@ public class bl_ApplySettings : MonoBehaviour
             default:
                 break;
         }
-        // "ResolutionScreen" indexes Screen.resolutions. The window is always set windowed, not
-        // fullscreen.
-        Screen.SetResolution(Screen.resolutions[e].width, Screen.resolutions[e].height, false);
+        // "ResolutionScreen" indexes Screen.resolutions; an index this display does not offer leaves
+        // the resolution as it is. The window is always set windowed, not fullscreen.
+        if (e < Screen.resolutions.Length)
+        {
+            Screen.SetResolution(Screen.resolutions[e].width, Screen.resolutions[e].height, false);
+        }
     }
 }

@@ -47,7 +47,7 @@ namespace Plinko
             // the end.
             parent.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
             Bounds bounds = new Bounds(parent.transform.position, Vector3.zero);
-            foreach (Renderer r in GetComponentsInChildren<Renderer>())
+            foreach (Renderer r in parent.GetComponentsInChildren<Renderer>())
             {
                 bounds.Encapsulate(r.bounds);
             }

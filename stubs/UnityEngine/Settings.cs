@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's QualitySettings, Screen and PlayerPrefs: they keep what is set; quality
-// level and resolution are printed as a viewer would notice them.
+// Stand-in for UnityEngine's QualitySettings, Screen and PlayerPrefs: they keep what is set, but a
+// quality level brings its own settings; quality level and resolution are printed as a viewer would
+// notice them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,6 +27,9 @@ namespace UnityEngine
         public static void SetQualityLevel(int index)
         {
             level = index;
+            // The level's own values replace those set before; here every level has the same ones.
+            shadowDistance = 150; shadowProjection = ShadowProjection.CloseFit; masterTextureLimit = 0; shadowCascades = 4;
+            anisotropicFiltering = AnisotropicFiltering.Enable; antiAliasing = 0; vSyncCount = 0; skinWeights = SkinWeights.FourBones;
             Engine.Show("quality level " + index);
         }
     }

@@ -39,6 +39,14 @@ namespace PathCreation.Examples
             }
         }
 
+        void OnDestroy()
+        {
+            if (pathCreator != null)
+            {
+                pathCreator.pathUpdated -= OnPathChanged;
+            }
+        }
+
         // If the path changes during the game, update the distance travelled so that the follower's position on the new path
         // is as close as possible to its position on the old path
         void OnPathChanged()
