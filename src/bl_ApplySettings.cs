@@ -18,9 +18,9 @@ public class bl_ApplySettings : MonoBehaviour
     /// <summary>
     /// True selects StableFit and false selects CloseFit.
     /// </summary>
-    public void ShadowProjectionType(bool b)
+    public void ShadowProjectionType(bool stableFit)
     {
-        if (b)        { QualitySettings.shadowProjection = ShadowProjection.StableFit; }
+        if (stableFit)        { QualitySettings.shadowProjection = ShadowProjection.StableFit; }
         else        { QualitySettings.shadowProjection = ShadowProjection.CloseFit; }
     }
     /// <summary>
@@ -29,38 +29,38 @@ public class bl_ApplySettings : MonoBehaviour
     /// </summary>
     void LoadAndApply()
     {
-        int a = PlayerPrefs.GetInt("AntiAliasing");
-        int b = PlayerPrefs.GetInt("AnisoTropic");
-        int c = PlayerPrefs.GetInt("BlendWeight");
-        int m = PlayerPrefs.GetInt("QualityLevel");
-        int e = PlayerPrefs.GetInt("ResolutionScreen");
-        int f = PlayerPrefs.GetInt("VSyncCount");
-        int n = PlayerPrefs.GetInt("TextureLimit", 0);
-        float r = PlayerPrefs.GetFloat("Volumen", 1);
-        int g = PlayerPrefs.GetInt("ShadowCascade", 0);
-        bool h = PlayerPrefs.GetInt("ShowFPS", 0) == 1;
-        float  s = PlayerPrefs.GetFloat("ShadowDistance");
-        bool i = PlayerPrefs.GetInt("ShadowProjection", 0) == 1;
+        int antiAliasing = PlayerPrefs.GetInt("AntiAliasing");
+        int anisotropic = PlayerPrefs.GetInt("AnisoTropic");
+        int blendWeight = PlayerPrefs.GetInt("BlendWeight");
+        int qualityLevel = PlayerPrefs.GetInt("QualityLevel");
+        int resolutionIndex = PlayerPrefs.GetInt("ResolutionScreen");
+        int vSyncCount = PlayerPrefs.GetInt("VSyncCount");
+        int textureLimit = PlayerPrefs.GetInt("TextureLimit", 0);
+        float volume = PlayerPrefs.GetFloat("Volumen", 1);
+        int shadowCascade = PlayerPrefs.GetInt("ShadowCascade", 0);
+        bool showFps = PlayerPrefs.GetInt("ShowFPS", 0) == 1;
+        float  shadowDistance = PlayerPrefs.GetFloat("ShadowDistance");
+        bool shadowProjection = PlayerPrefs.GetInt("ShadowProjection", 0) == 1;
         // The quality level is set first. The saved values below, shadow and texture settings and
         // the switches' anisotropic, anti-aliasing, vsync and skin-weight values, therefore win
         // over the level's own.
-        QualitySettings.SetQualityLevel(m);
-        QualitySettings.shadowDistance = s;
-        AudioListener.volume = r;
+        QualitySettings.SetQualityLevel(qualityLevel);
+        QualitySettings.shadowDistance = shadowDistance;
+        AudioListener.volume = volume;
         AudioListener.pause = ((PlayerPrefs.GetInt("PauseAudio", 0) == 1));
-        ShadowProjectionType(i);
-        QualitySettings.masterTextureLimit = n;
-        QualitySettings.shadowCascades = ShadowCascadeOptions[g];
+        ShadowProjectionType(shadowProjection);
+        QualitySettings.masterTextureLimit = textureLimit;
+        QualitySettings.shadowCascades = ShadowCascadeOptions[shadowCascade];
         if (FPSObject != null) 
         {
             foreach (GameObject o in FPSObject)
             {
-                o.SetActive(h);
+                o.SetActive(showFps);
             }
         }
         // Each stored index maps to one enum value. An index outside the cases leaves the current
         // setting unchanged.
-        switch (b)
+        switch (anisotropic)
         {
             case 0:
                 QualitySettings.anisotropicFiltering = AnisotropicFiltering.Disable;
@@ -76,7 +76,7 @@ public class bl_ApplySettings : MonoBehaviour
         }
 
         // Index to sample count: 0→0, 1→2, 2→4, 3→8.
-        switch (a) {
+        switch (antiAliasing) {
             case 0:
                 QualitySettings.antiAliasing = 0;
                 break;
@@ -93,7 +93,7 @@ public class bl_ApplySettings : MonoBehaviour
                 break;
         }
 
-        switch (f)
+        switch (vSyncCount)
         {
             case 0:
                 QualitySettings.vSyncCount = 0;
@@ -107,7 +107,7 @@ public class bl_ApplySettings : MonoBehaviour
             default:
                 break;
         }
-        switch (c)
+        switch (blendWeight)
         {
             case 0:
                 QualitySettings.skinWeights = SkinWeights.OneBone;
@@ -123,9 +123,9 @@ public class bl_ApplySettings : MonoBehaviour
         }
         // "ResolutionScreen" indexes Screen.resolutions; an index this display does not offer leaves
         // the resolution as it is. The window is always set windowed, not fullscreen.
-        if (e < Screen.resolutions.Length)
+        if (resolutionIndex < Screen.resolutions.Length)
         {
-            Screen.SetResolution(Screen.resolutions[e].width, Screen.resolutions[e].height, false);
+            Screen.SetResolution(Screen.resolutions[resolutionIndex].width, Screen.resolutions[resolutionIndex].height, false);
         }
     }
 }
