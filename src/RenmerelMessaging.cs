@@ -414,7 +414,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
     /// <summary>
     /// One counter serves message and connect subscriptions, so every id is unique across both.
     /// </summary>
-    int subscritionId = 1;
+    int subscriptionId = 1;
 
     public int SubscribeMessage<T>(string module, string eventName, Action<T> messageHandler) {
         // Handlers are keyed by "<module>:<event>", the same form OnMessage builds from incoming
@@ -424,7 +424,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
             this.messageHandlers.Add(fullEventName, new Dictionary<int, Action<string>>());
         }
 
-        int sid = subscritionId++;
+        int sid = subscriptionId++;
 
         Action<string> msgHandler = (string messageStr) => {
             T message = JsonConvert.DeserializeObject<T>(messageStr);
@@ -441,7 +441,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
             this.messageHandlers.Add(fullEventName, new Dictionary<int, Action<string>>());
         }
 
-        int sid = subscritionId++;
+        int sid = subscriptionId++;
 
         this.messageHandlers[fullEventName].Add(sid, messageHandler);
         return sid;
@@ -456,7 +456,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
     }
 
     public int SubscribeConnect(Action messageHandler) {
-        int sid = subscritionId++;
+        int sid = subscriptionId++;
         this.onConnectHandlers.Add(sid, messageHandler);
         return sid;
     }

@@ -21,7 +21,7 @@ namespace Plinko
 
         private int numberOfRows;
         private int numberOfCols;
-        private float chipRardius;
+        private float chipRadius;
 
         void Start()
         {
