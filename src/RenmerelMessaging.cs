@@ -300,8 +300,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
 
     private void OnEnable() {
         // Each enable gets a random six-digit token identifying this display at login.
-        int loginRnd = UnityEngine.Random.Range(111111,999999);
-        this.loginToken = String.Format("unity-display-{0}", loginRnd);
+        this.loginToken = String.Format("unity-display-{0}", UnityEngine.Random.Range(111111,999999));
         this.messageHandlers = new Dictionary<string, Dictionary<int, Action<string>>>();
         this.onConnectHandlers = new Dictionary<int, Action>();
         this.Error = RenmerelWebSocketError.None;
@@ -395,8 +394,7 @@ public class RenmerelWebSocket: SOSingleton<RenmerelWebSocket> {
             // unknown error.
             var raw = JObject.Parse(www.downloadHandler.text)["hash"];
             if (raw is JValue ret) {
-                var str = ret.ToString();
-                cb(str);
+                cb(ret.ToString());
             } else {
                 this.Error = RenmerelWebSocketError.UnknownError;
                 ConnectionErrorEvent.Raise(this.Error);

@@ -64,7 +64,6 @@ public class ShowController : MonoBehaviour
             resolution.Value = (Vector2Int)res;
         }
 
-        bool showFps = adv.showFps;
-        fpsVisible.Value = showFps;
+        fpsVisible.Value = adv.showFps;
     }
 }

@@ -23,13 +23,11 @@ public class ShowSettingsUpdater : MonoBehaviour
     /// </summary>
     public void SetShowCode()
     {
-        ShowSettings tmpSettings = new ShowSettings
+        showSettings.Value = new ShowSettings
         {
             hash = showSettings.Value.hash,
             messagingBaseUrl = showSettings.Value.messagingBaseUrl,
             showCode = tmpInputField.text
         };
-
-        showSettings.Value = tmpSettings;
     }
 }

@@ -35,11 +35,10 @@ public class StyleManager : MonoBehaviour
             styleItems = newStyle.flattenItems
         };
         // The old texture is carried over so an unchanged logo needs no new download.
-        Texture2D oldTexture = logo.Value.texture;
         Logo newLogo = new Logo {
             visible = newStyle.logo.active,
             url = newStyle.logo.url,
-            texture = oldTexture
+            texture = logo.Value.texture
         };
         latestLogo = newLogo;
 
@@ -85,8 +84,7 @@ public class StyleManager : MonoBehaviour
             else
             {
                 // Get downloaded texture
-                var texture = DownloadHandlerTexture.GetContent(uwr);
-                cb(texture);
+                cb(DownloadHandlerTexture.GetContent(uwr));
             }
         }
     }

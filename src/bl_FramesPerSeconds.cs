@@ -11,7 +11,6 @@ public class bl_FramesPerSeconds : MonoBehaviour
 		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
 		float msec = deltaTime * 1000.0f;
 		float fps = 1.0f / deltaTime;
-		string text = string.Format("{0:0.0} ms ({1:0.} FPS)", msec, fps);
-        FPSText.text = text.ToUpper();
+        FPSText.text = string.Format("{0:0.0} ms ({1:0.} FPS)", msec, fps).ToUpper();
 	}
 }
