@@ -39,7 +39,6 @@ public class AudioManager : MonoBehaviour
             s.Source.loop = s.Loop;
             s.Source.volume = s.Volume;
             s.Source.pitch = s.Pitch;
-            s.Source.loop = s.Loop;
         }
     }
 
@@ -79,8 +78,8 @@ public class AudioManager : MonoBehaviour
         s.Source.Stop();
     }
 
-    /// <param name="sound">Les Sound : the name of sound to fade out</param>
-    /// <param name="fadeTime">Le timpe to wait in second</param>
+    /// <param name="sound">The name of the sound to fade out</param>
+    /// <param name="fadeTime">The time the fade takes, in seconds</param>
     public IEnumerator FadeOut(string sound, float fadeTime)
     {
         Sound s = Array.Find(Sounds, item => item.Name == sound);
